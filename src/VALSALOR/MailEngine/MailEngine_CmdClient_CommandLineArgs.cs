@@ -9,7 +9,7 @@ using System.Reflection;
 using System.Resources;
 using Microsoft.VisualBasic;
 using VALSALOR.Tools;
-using VALSALOR.MailEngine.CMDClient.My;
+using VALSALOR.MailEngine.My;
 
 namespace VALSALOR.MailEngine
 {

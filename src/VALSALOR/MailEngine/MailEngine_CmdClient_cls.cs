@@ -8,7 +8,7 @@ using ralfw.Unity;
 using VALSALOR.MailEngine.ComponentMapper;
 using VALSALOR.MailEngine.Contracts;
 using VALSALOR.MailEngine.DomainModel;
-using VALSALOR.MailEngine.DomainModel.Recipients;
+using static VALSALOR.MailEngine.DomainModel.Recipients;
 
 // for Environment Variables %...% - Usage: JF_ToolsString.StringEnvironValuesGet("%Userprofile%")
 using VALSALOR.Tools;

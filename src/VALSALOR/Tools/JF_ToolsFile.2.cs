@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using Microsoft.VisualBasic;
+using My = VALSALOR.MailEngine.My;
 using Microsoft.VisualBasic.CompilerServices;
 
 namespace VALSALOR.Tools

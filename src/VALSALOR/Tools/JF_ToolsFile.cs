@@ -7,6 +7,7 @@
  * cached after that. Read and write failures are stored in Result instead of being thrown.
  */
 using Microsoft.VisualBasic;
+using My = VALSALOR.MailEngine.My;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -16,7 +17,7 @@ using System.Text;
 /// </summary>
 namespace VALSALOR.Tools
 {
-	partial class JF_ToolsFile
+	public sealed partial class JF_ToolsFile
 	{
 		/// <summary>
 		/// CSV File

@@ -3,6 +3,7 @@ using System.Linq;
 using System.IO;
 using System.Diagnostics;
 using Microsoft.VisualBasic;
+using My = VALSALOR.MailEngine.My;
 
 namespace VALSALOR.Tools
 {

@@ -1,4 +1,4 @@
-using VALSALOR.MailEngine.DomainModel.Recipients;
+using static VALSALOR.MailEngine.DomainModel.Recipients;
 using VALSALOR.Tools;
 
 

@@ -21,7 +21,7 @@ namespace VALSALOR.MailEngine.DomainModel
                 {
                     return _MyVersionStamp;
                 }
-                return My.MyProject.Application.Info.Version.ToString();
+                return MailEngine.My.MyProject.Application.Info.Version.ToString();
             }
             set
             {

@@ -9,7 +9,7 @@ namespace VALSALOR.MailEngine.DomainModel.My {
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("MyTemplate", "8.0.0.0")]
     [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
-    internal class MyApplication : global::Microsoft.VisualBasic.ApplicationServices.ApplicationBase {
+    internal class MyApplication : global::Microsoft.VisualBasic.ApplicationServices.ConsoleApplicationBase {
         [global::System.Diagnostics.DebuggerStepThroughAttribute()]
         public MyApplication() {
         }

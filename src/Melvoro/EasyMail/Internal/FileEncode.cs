@@ -120,6 +120,55 @@ namespace Melvoro.EasyMail.Internal
             return IsConnected();
         }
 
+        #region ISmtpConnection socket members
+        // The transport has no socket, so these forward to the members above or do nothing.
+
+        void ISmtpConnection.FlushStream()
+        {
+            Flush();
+        }
+
+        void ISmtpConnection.SetTimeoutMs(int timeoutMs_)
+        {
+            return;
+        }
+
+        int ISmtpConnection.GetTimeoutMs()
+        {
+            return 0;
+        }
+
+        void ISmtpConnection.SetLogHandler(object handler_)
+        {
+            return;
+        }
+
+        int ISmtpConnection.ReadResponse(out string stringIn_, int count_)
+        {
+            return GetLine(out stringIn_, count_);
+        }
+
+        long ISmtpConnection.SendText(string textIn_, bool echoToConsole_)
+        {
+            return WriteText(textIn_, echoToConsole_);
+        }
+
+        long ISmtpConnection.ConnectToHost(string host_, int port_)
+        {
+            return 0;
+        }
+
+        void ISmtpConnection.Shutdown(SocketShutdown ss_)
+        {
+            ClientShutdown(ss_);
+        }
+
+        int ISmtpConnection.Receive(byte[] bytesIn_, int count_, SocketFlags flags_)
+        {
+            return Read(bytesIn_, count_, flags_);
+        }
+
+        #endregion
     }
 
 
@@ -284,6 +333,56 @@ namespace Melvoro.EasyMail.Internal
 		{
 			return IsConnected();
 		}
+
+	#region ISmtpConnection socket members
+	// The transport has no socket, so these forward to the members above or do nothing.
+
+	void ISmtpConnection.FlushStream()
+	{
+	    Flush();
+	}
+
+	void ISmtpConnection.SetTimeoutMs(int timeoutMs_)
+	{
+	    return;
+	}
+
+	int ISmtpConnection.GetTimeoutMs()
+	{
+	    return 0;
+	}
+
+	void ISmtpConnection.SetLogHandler(object handler_)
+	{
+	    return;
+	}
+
+	int ISmtpConnection.ReadResponse(out string stringIn_, int count_)
+	{
+	    return ReadLine(out stringIn_, count_);
+	}
+
+	long ISmtpConnection.SendText(string textIn_, bool echoToConsole_)
+	{
+	    return WriteText(textIn_, echoToConsole_);
+	}
+
+	long ISmtpConnection.ConnectToHost(string host_, int port_)
+	{
+	    return 0;
+	}
+
+	void ISmtpConnection.Shutdown(SocketShutdown ss_)
+	{
+	    ClientShutdown(ss_);
+	}
+
+	int ISmtpConnection.Receive(byte[] bytesIn_, int count_, SocketFlags flags_)
+	{
+	    return Read(bytesIn_, count_, flags_);
+	}
+
+	#endregion
 	}
 	#endregion FileEncode
 }

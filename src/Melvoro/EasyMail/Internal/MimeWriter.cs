@@ -228,9 +228,8 @@ namespace Melvoro.EasyMail.Internal
 				oFeeder.WriteText("--\r\n", false);
 			}
 
-			// The connection is closed here after the last closing delimiter, so nothing can be
-			// written after the body.
-			oFeeder.Close();
+			// The connection stays open: the caller ends the data and reads the reply.
+			oFeeder.Flush();
 
 			return 0;
 		}

@@ -328,26 +328,26 @@ namespace Melvoro.EasyMail.Internal.SMTP
 			{
 				// The enumerators are shared cursors on the collections, so they are reset before
 				// each foreach to restart from the first item.
-				message.Parts().Reset();
-				message.Attachments().Reset();
-				totalBytesToTransmit += message.Recipients().Count * 40;
-				foreach(TextContentSource part in message.Parts())
+				message.Parts.Reset();
+				message.Attachments.Reset();
+				totalBytesToTransmit += message.Recipients.Count * 40;
+				foreach(TextContentSource part in message.Parts)
 				{
 					totalBytesToTransmit += part.GetSize();
 				}
-				foreach(FileContentSource attachment in message.Attachments())
+				foreach(FileContentSource attachment in message.Attachments)
 				{
 					totalBytesToTransmit += attachment.GetSize();
 				}
 				options.Progress("",ProgressEvents.Progress,progress,totalBytesToTransmit,0,options.UserState,0);
 			}
 
-			message.Recipients().Reset();
-			message.Senders().Reset();
-			message.Parts().Reset();
-			message.Attachments().Reset();
+			message.Recipients.Reset();
+			message.From.Reset();
+			message.Parts.Reset();
+			message.Attachments.Reset();
 			// Only the first sender is used; Current is valid only after this MoveNext.
-			message.Senders().MoveNext();
+			message.From.MoveNext();
 
 			try
 			{
@@ -360,11 +360,11 @@ namespace Melvoro.EasyMail.Internal.SMTP
 				//                     *(SP <esmtp-keyword> ["=" <esmtp-value>])
 
 				StringBuilder from_bldr = new StringBuilder(BufferSize);
-				from_bldr.Append("MAIL FROM:<" + CommandArgument(((HeaderEntry)message.Senders().Current).Name) + ">");
+				from_bldr.Append("MAIL FROM:<" + CommandArgument(((HeaderEntry)message.From.Current).Name) + ">");
 
-				if (supportsAuth && (message.Options() & MimeWriter.MimeOptions.Encoding) == 0)
+				if (supportsAuth && (message.Options & MimeWriter.MimeOptions.Encoding) == 0)
 				{
-					from_bldr.Append(" AUTH=<" + CommandArgument(((HeaderEntry)message.Senders().Current).Name) + ">");
+					from_bldr.Append(" AUTH=<" + CommandArgument(((HeaderEntry)message.From.Current).Name) + ">");
 				}
 
 				// The DSN parameters are appended only when EHLO succeeded and at least one of RET
@@ -409,7 +409,7 @@ namespace Melvoro.EasyMail.Internal.SMTP
 					throw new ProtocolFaultException(response, FaultDetails.MailFrom);
 				}
 
-				foreach (HeaderEntry recipient in message.Recipients())
+				foreach (HeaderEntry recipient in message.Recipients)
 				{
 					response = SendCommand("RCPT TO:<" + CommandArgument(MessageEncoder.RemoveComments(recipient.Name)) + ">\r\n", options.UsePipelining && supportsPipelining);
 
@@ -444,7 +444,7 @@ namespace Melvoro.EasyMail.Internal.SMTP
 						throw new ProtocolFaultException(response, FaultDetails.MailFrom);
 
 					//Read the responses to the recipients.
-					int count=message.Recipients().Count;
+					int count=message.Recipients.Count;
 					int i=1;
 					while(i<count)	
 					{
@@ -466,7 +466,7 @@ namespace Melvoro.EasyMail.Internal.SMTP
 				if (options.Progress!=null)
 					options.Progress("",ProgressEvents.Progress,progress,totalBytesToTransmit,0,options.UserState,0);
 
-				message.WriteTo(Connection, options.Progress, ref progress, totalBytesToTransmit, options.UserState);
+				message.Generate(Connection, options.Progress, ref progress, totalBytesToTransmit, options.UserState);
 
 				response = SendCommand("\r\n.\r\n", false);
 				if (!response.StartsWith("250"))
@@ -678,6 +678,27 @@ namespace Melvoro.EasyMail.Internal
   void ISmtpConnection.FlushStream()
   {
    FlushStream(); 
+  }
+
+  // The message writer's members: text and bytes go straight to the socket.
+  public long WriteText(string text, bool log)
+  {
+   return SendText(text, log);
+  }
+
+  public long WriteBytes(byte[] buffer, int count)
+  {
+   return SendBytes(buffer, count);
+  }
+
+  void ISmtpConnection.Flush()
+  {
+   FlushStream();
+  }
+
+  int ISmtpConnection.GetResultCode()
+  {
+   return 0;
   }
 
   public void SetTimeoutMs(int timeout)

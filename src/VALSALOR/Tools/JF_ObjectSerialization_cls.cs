@@ -44,9 +44,10 @@ namespace VALSALOR.Tools
             ReturnValues = new JF_Return_cls();
             try
             {
+                // ObjectToXml declares utf-16, so the file is written in that encoding.
                 string XmlText = JF_Tools.ObjectToXml(Obj_p);
                 using (FileStream Stream = JF_ToolsFile.FileStreamGet(File_DPNE, FileMode.Create, FileAccess.Write, FileShare.None, TimeOut_p))
-                using (StreamWriter Writer = new StreamWriter(Stream))
+                using (StreamWriter Writer = new StreamWriter(Stream, System.Text.Encoding.Unicode))
                 {
                     Writer.Write(XmlText);
                 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -35,8 +36,10 @@ namespace MailEngine.Tests
             return session;
         }
 
-        // Answers each command in one write; mailFromReply is the reply to MAIL FROM.
-        static TcpListener Peer(StringBuilder received, string mailFromReply)
+        // Answers each command in one write; mailFromReply is the reply to MAIL FROM. With
+        // pipelined > 0 it offers PIPELINING and holds the MAIL FROM and RCPT TO replies until that
+        // many RCPT TO lines came, then writes them in one packet, the first recipient's as 251.
+        static TcpListener Peer(StringBuilder received, string mailFromReply, int pipelined = 0)
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -46,13 +49,23 @@ namespace MailEngine.Tests
                 using (NetworkStream stream = client.GetStream())
                 {
                     StreamReader reader = new StreamReader(stream, Encoding.ASCII);
-                    Action<string> reply = text => { byte[] b = Encoding.ASCII.GetBytes(text + "\r\n"); stream.Write(b, 0, b.Length); };
+                    string held = "";
+                    int rcpts = 0;
+                    Action<string> reply = text => { byte[] b = Encoding.ASCII.GetBytes(held + text + "\r\n"); held = ""; stream.Write(b, 0, b.Length); };
                     reply("220 peer ready");
                     string line;
                     while ((line = reader.ReadLine()) != null)
                     {
                         lock (received) received.Append(line).Append("\n");
-                        if (line.StartsWith("MAIL FROM")) reply(mailFromReply);
+                        if (line.StartsWith("MAIL FROM") && pipelined > 0) held += mailFromReply + "\r\n";
+                        else if (line.StartsWith("MAIL FROM")) reply(mailFromReply);
+                        else if (line.StartsWith("EHLO") && pipelined > 0) reply("250-peer\r\n250 PIPELINING");
+                        else if (line.StartsWith("RCPT") && pipelined > 0)
+                        {
+                            string answer = ++rcpts == 1 ? "251 forwarded" : "250 ok";
+                            if (rcpts < pipelined) held += answer + "\r\n";
+                            else reply(answer);
+                        }
                         else if (line == "DATA")
                         {
                             reply("354 go ahead");
@@ -108,6 +121,46 @@ namespace MailEngine.Tests
             Assert.Contains("Hello Ann", data);
             long[] last = status[status.Count - 1];
             Assert.Equal(last[1], last[0]);
+        }
+
+        [Fact]
+        public void PipelinedSendReadsEveryReplyAndLeavesOutUnofferedDsn()
+        {
+            StringBuilder received = new StringBuilder();
+            TcpListener listener = Peer(received, "250 ok", 3);
+            SmtpSession session = Session(((IPEndPoint)listener.LocalEndpoint).Port);
+            session.SetTimeoutSeconds(5);
+            MimeWriter writer = new MimeWriter();
+            writer.From.Add("bob@x.org", "Bob");
+            foreach (string name in new[] { "ann", "cid", "dan" })
+                writer.Recipients.Add(name + "@x.org", name, RecipientKind.To);
+            writer.Parts.Add(new TextContentSource { Path = "Hello all", Charset = Encoding.UTF8, Encoding = TransferEncoding.QuotedPrintable });
+
+            session.ConnectAndGreet("127.0.0.1", 25, "me", 0);
+            session.SendEnvelope(writer, 0, new SmtpSendOptions { UsePipelining = true, EnvelopeId = "e1" });
+            session.Disconnect();
+            listener.Stop();
+
+            Assert.Contains("MAIL FROM:<bob@x.org>\n", received.ToString());
+            Assert.Contains("Hello all", received.ToString());
+        }
+
+        [Fact]
+        public void EncodedWordsKeepEachCharacterWhole()
+        {
+            string subject = "a" + new string('\u00fc', 30);
+            string[] words = new MimeWriter().EncodedWordEncode(subject, Encoding.UTF8).Split(new[] { "\r\n\t" }, StringSplitOptions.None);
+            Assert.Equal(subject, string.Concat(words.Select(word =>
+                Encoding.UTF8.GetString(Convert.FromBase64String(word.Substring(10, word.Length - 12))))));
+        }
+
+        [Fact]
+        public void MissingBase64BodyFileFailsTheMessage()
+        {
+            MimeWriter writer = new MimeWriter();
+            writer.From.Add("bob@x.org", "Bob");
+            writer.Parts.Add(new TextContentSource { Path = "/tmp/no-such-body-file.bin", Flags = SourceFlags.FromFile, Encoding = TransferEncoding.Base64 });
+            Assert.Throws<FileAccessException>(() => writer.WriteTo(new MemoryStream()));
         }
 
         [Fact]

@@ -48,9 +48,10 @@ namespace Melvoro.EasyMail.Internal
 			{
 				// CreateNew makes this throw if the file already exists; that error, like any
 				// other failure here, reaches the caller wrapped in a FileAccessException.
-				FileStream fileStream = new FileStream(sFileName, System.IO.FileMode.CreateNew, System.IO.FileAccess.Write, System.IO.FileShare.Read);
-				WriteTo(fileStream);
-				fileStream.Close();
+				using (FileStream fileStream = new FileStream(sFileName, System.IO.FileMode.CreateNew, System.IO.FileAccess.Write, System.IO.FileShare.Read))
+				{
+					WriteTo(fileStream);
+				}
 			}
 			catch (Exception exception)
 			{
@@ -440,12 +441,7 @@ namespace Melvoro.EasyMail.Internal
 				}
 				else
 				{
-					try
-					{
-						MessageEncoder.EncodeBase64File(oPart.Path, writer, DataFeedProgress, ref nOffset, nMessageSize);
-					}
-					catch (Exception)
-					{}
+					MessageEncoder.EncodeBase64File(oPart.Path, writer, DataFeedProgress, ref nOffset, nMessageSize);
 				}
 			}
 			else if (oPart.Encoding == TransferEncoding.QuotedPrintable)
@@ -687,30 +683,24 @@ namespace Melvoro.EasyMail.Internal
             if (unicode)
 			{
 				System.Text.StringBuilder buffer = new System.Text.StringBuilder();
-                var data = enc.GetBytes(value.ToCharArray());
-
-				// For example, 120 bytes give 2 full pieces plus a remainder, so 3 words of 50, 50
-				// and 20 bytes.
-				var wordCount = data.Length/50;
-				int length = 50;
-				if (data.Length%50 > 0)
-				{
-					wordCount = Math.Abs(wordCount) + 1;
-				}
+				// Each word takes whole characters up to 50 encoded bytes, so no character is split
+				// between two words. For example, 120 one-byte characters give 3 words of 50, 50 and
+				// 20 bytes.
 				int currIndex = 0;
-				while (currIndex < wordCount)
+				while (currIndex < value.Length)
 				{
-                    if (currIndex == wordCount - 1)
-                    {
-                        // Only the last word takes the remaining byte count.
-                        length = data.Length - (currIndex * 50);
-                    }
-                    buffer.Append("=?" + enc.WebName + "?B?" + Convert.ToBase64String(data, currIndex * 50, length) + "?=");
-					if (currIndex != wordCount - 1)
+					int length = 1;
+					while (currIndex + length < value.Length && enc.GetByteCount(value.Substring(currIndex, length + 1)) <= 50)
+						length++;
+					// A surrogate pair stays together in one word.
+					if (length > 1 && currIndex + length < value.Length && char.IsLowSurrogate(value[currIndex + length]))
+						length--;
+					buffer.Append("=?" + enc.WebName + "?B?" + Convert.ToBase64String(enc.GetBytes(value.Substring(currIndex, length))) + "?=");
+					currIndex += length;
+					if (currIndex < value.Length)
 					{
 						buffer.Append("\r\n\t");				
 					}
-					currIndex++;   
 				}
 				return buffer.ToString();
 			}

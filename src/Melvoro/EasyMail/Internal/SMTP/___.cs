@@ -151,12 +151,13 @@ namespace Melvoro.EasyMail.Internal.SMTP
 				{
 					Connection.SendText ("EHLO " + heloName + "\r\n", true);
 					Connection.ReadResponse (out s, BufferSize);
-					// Any 250 reply to EHLO is taken as DSN support; pipelining is detected only
-					// by the keyword appearing anywhere in the multi-line reply. A rejected EHLO
-					// falls back to HELO with both flags left false.
+					// DSN and pipelining are detected by their keywords appearing anywhere in the
+					// multi-line reply to EHLO. A rejected EHLO falls back to HELO with both flags
+					// left false.
 					if (s.StartsWith("250"))
 					{
-						supportsDsn = true;
+						if(s.IndexOf("DSN")!=-1)
+							supportsDsn=true;
 						if(s.IndexOf("PIPELINING")!=-1)
 							supportsPipelining=true;
 					}
@@ -221,6 +222,9 @@ namespace Melvoro.EasyMail.Internal.SMTP
 					catch (Exception )
 					{
 					}
+					// A later log message opens the file again.
+					logWriter = null;
+					logStream = null;
 				}
 			}
 		}
@@ -445,11 +449,11 @@ namespace Melvoro.EasyMail.Internal.SMTP
 
 					//Read the responses to the recipients.
 					int count=message.Recipients.Count;
-					int i=1;
+					int i=0;
 					while(i<count)	
 					{
 						Connection.ReadResponse(out response, BufferSize);
-						if (!response.StartsWith("250"))
+						if (!response.StartsWith("250") && !response.StartsWith("251"))
 							throw new ProtocolFaultException(response,FaultDetails.RcptTo);
 						i++;
 					}
@@ -662,6 +666,7 @@ namespace Melvoro.EasyMail.Internal
  internal class SmtpSocket : System.Net.Sockets.Socket, ISmtpConnection {
   private const long DefaultTimeoutMs = 500L;
   private System.Net.Sockets.NetworkStream stream;
+  private System.IO.StreamReader reader;
   public int TimeoutMs = 500;
   private LogHandler logHandler = null;
 
@@ -739,10 +744,9 @@ namespace Melvoro.EasyMail.Internal
      
      System.Text.StringBuilder sb = new System.Text.StringBuilder((int)(bufferSize*1.5));
 
-     // A new StreamReader is created on each call, so anything it buffers beyond the last reply
-     // line is not seen by the next call; this is why pipelined replies are read only after all
-     // commands have been sent and flushed.
-     System.IO.StreamReader sr = new System.IO.StreamReader(stream);
+     // One StreamReader serves the whole connection, so replies that arrived together, such as
+     // pipelined ones, stay buffered for the next call.
+     System.IO.StreamReader sr = reader;
      String res="";res = sr.ReadLine();
      if(res!=null)
      {
@@ -923,6 +927,7 @@ namespace Melvoro.EasyMail.Internal
    {
     Connect(endPoint);		// Connect
     stream = new System.Net.Sockets.NetworkStream (this);
+    reader = new System.IO.StreamReader(stream);
    }
    catch (Exception e)
    {

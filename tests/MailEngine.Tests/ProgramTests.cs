@@ -148,7 +148,7 @@ namespace MailEngine.Tests
         public void MailSendWithoutServerReportsServerTypeNotSet()
         {
             string output = Run("", "-MailSend", "-Verbose");
-            Assert.Contains("MailServerType: Not set", output);
+            Assert.Contains("Result MailAction: --- Err: Msg:[MailServerType: Not set", output);
         }
 
         [Fact]

@@ -397,9 +397,9 @@ namespace VALSALOR.MailEngine
                     SMTPObj.SMTPServers.Add(MailServerConfig_Obj_p.Smtp.Server);
                     break;
                 default:
-                    // On this path nothing is sent and the error text goes to Result_LastAction.
-                    // Result_Last_MailAction keeps only the report lines written so far.
-                    Result_LastAction.ErrMsg = "MailServerType: Not set (please check settings) " + "\r\n" +
+                    // On this path nothing is sent and the error text goes to the send result,
+                    // after the report lines written so far.
+                    Result_Last_MailAction.ErrMsg = "MailServerType: Not set (please check settings) " + "\r\n" +
                     "I: used MailServerTye:[" + MailServerConfig_Obj_p.MailServerType.ToString() + "]";
                     return;
             }
@@ -450,7 +450,7 @@ namespace VALSALOR.MailEngine
 
         }
 
-        public void MailContent_MailData_LoadFromXMLFile(DomainModel.MailData_cls MailData_inObj, string XMLFile_DPNE)
+        public void MailContent_MailData_LoadFromXMLFile(ref DomainModel.MailData_cls MailData_inObj, string XMLFile_DPNE)
         {
             MailData_LoadFromXMLFile(ref MailData_inObj, XMLFile_DPNE);
         }

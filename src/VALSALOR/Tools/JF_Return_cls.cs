@@ -132,6 +132,7 @@ namespace VALSALOR.Tools {
             Return_copy.ResultCodeAsString = this.ResultCodeAsString;
             Return_copy.ResultBol = this.ResultBol;
             Return_copy.ResultMsg = this.ResultMsg;
+            Return_copy.ResultHasWarning = this.ResultHasWarning;
             Return_copy.ReturnBol = this.ReturnBol;
             Return_copy.ReturnDataRow = this.ReturnDataRow;
             if ((this.ReturnDataSet != null)) {
@@ -313,7 +314,7 @@ namespace VALSALOR.Tools {
                         // becomes "42".
                         ResultMsgEvaluate_rstr = string.Format("ErrCode:[{0}]", this.ResultCode.ToString("#"));
                     }
-                    if ((Operators.CompareString(this.ResultCodeAsString, "0", true) != 0)) {
+                    if ((Operators.CompareString(this.ResultCodeAsString, "0", true) != 0) && (Operators.CompareString(this.ResultCodeAsString, "", true) != 0)) {
                         ResultMsgEvaluate_rstr = (ResultMsgEvaluate_rstr + string.Format(" ErrCodeStr:[{0}]", this.ResultCodeAsString));
                     }
                     if ((this.ResultBol == false)) {
@@ -517,7 +518,7 @@ namespace VALSALOR.Tools {
         /// <summary>
         /// Returns the same one-line summary as ResultMsgEvaluate.
         /// </summary>
-        public string ToString() {
+        public override string ToString() {
             return this.ResultMsgEvaluate;
         }
     }

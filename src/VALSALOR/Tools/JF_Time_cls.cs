@@ -117,11 +117,11 @@ namespace VALSALOR.Tools {
         }
         
         /// <summary>
-        /// Formats EndDate minus StartDate with a width of 3 and two decimals through
+        /// Formats EndDate minus StartDate with the width PadLeft_with and two decimals through
         /// DurationOfTimeSpann_toStr.
         /// </summary>
         public static string DurationTimeResultToMinMilliseconds(System.DateTime StartDate, System.DateTime EndDate, int PadLeft_with) {
-            return JF_Time_cls.DurationOfTimeSpann_toStr(EndDate.Subtract(StartDate), 3, "0.00", "(", ")");
+            return JF_Time_cls.DurationOfTimeSpann_toStr(EndDate.Subtract(StartDate), PadLeft_with, "0.00", "(", ")");
         }
         
         /// <summary>

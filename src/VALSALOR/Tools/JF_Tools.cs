@@ -356,8 +356,10 @@ namespace VALSALOR.Tools {
             bool tmpretdat = false;
 
             // Returns true at the first value for which the single-value overload is true and
-            // stops there. With no extra values the loop never runs and the result is false, even
-            // when CurrentN is a multiple of TrueEveryNTimes.
+            // stops there. With no extra values only the interval counts: true when CurrentN is a
+            // multiple of TrueEveryNTimes.
+            if (TrueIfEqual.Length == 0)
+                return CurrentN % TrueEveryNTimes == 0;
             foreach (var TrueIfEqualEnumValue_loopVariable in TrueIfEqual)
             {
                 TrueIfEqualEnumValue = TrueIfEqualEnumValue_loopVariable;
@@ -432,10 +434,9 @@ namespace VALSALOR.Tools {
                 for (Index = 0; Index <= array1.Length - 1; Index++)
                 {
                     // Elements are compared with Equals, so nested arrays match only when they are
-                    // the same instance, and a null element in array1 throws
-                    // NullReferenceException. GetValue(int) works only on one-dimensional arrays;
-                    // a multi-dimensional array throws ArgumentException.
-                    if (!array1.GetValue(Index).Equals(array2.GetValue(Index)))
+                    // the same instance; two null elements match. GetValue(int) works only on
+                    // one-dimensional arrays; a multi-dimensional array throws ArgumentException.
+                    if (!object.Equals(array1.GetValue(Index), array2.GetValue(Index)))
                         return false;
                 }
             }

@@ -160,12 +160,15 @@ namespace VALSALOR.Tools
 
 				//LinesWithOutEmpty
 				this.ListOfString_LinesWithOutEmpty_TextLines_processed = false;
+				this.ListOfString_LinesWithOutEmpty_TextString_processed = false;
 			
 				//LinesWithOutEmptyOrCommentOut
 				this.ListOfString_LinesWithOutEmptyOrCommentOut_TextLines_processed = false;			
+				this.ListOfString_LinesWithOutEmptyOrCommentOut_TextString_processed = false;
 			
 				//LinesWithOutEmptyOrCommentOutWithOutExtendetCommentOutText
 				this.ListOfString_LinesWithOutEmptyOrCommentOutWithOutExtendetCommentOutText_TextLines_processed = false;			
+				this.ListOfString_LinesWithOutEmptyOrCommentOutWithOutExtendetCommentOutText_TextString_processed = false;
 			
 			}
 
@@ -242,19 +245,20 @@ namespace VALSALOR.Tools
 		
 
 			//LinesWithOutEmpty
+			private bool ListOfString_LinesWithOutEmpty_TextString_processed = false;
 			private string _ListOfString_LinesWithOutEmpty_TextString = "";
 			
 			/// <summary>
 			/// Joins the filtered lines with CRLF between them and no trailing break, and TrimEnd
 			/// with an empty array strips trailing whitespace: lines "a" and "b " give "a\r\nb".
-			/// Reading the lines property inside the loop sets the shared flag, so later reads
-			/// return the cached string.
+			/// The string has its own flag, so it is built once after each change whichever view
+			/// is read first, and later reads return the cached string.
 			/// </summary>
 			public string ListOfString_LinesWithOutEmpty_TextString
 			{
 				get
 				{
-					if (!ListOfString_LinesWithOutEmpty_TextLines_processed)
+					if (!ListOfString_LinesWithOutEmpty_TextString_processed)
 					{
 						_ListOfString_LinesWithOutEmpty_TextString = "";
 						int Index = 0;
@@ -268,6 +272,7 @@ namespace VALSALOR.Tools
 							}
 							_ListOfString_LinesWithOutEmpty_TextString = _ListOfString_LinesWithOutEmpty_TextString + ListOfString_LinesWithOutEmpty_TextLines[Index];
 						}
+						ListOfString_LinesWithOutEmpty_TextString_processed = true;
 					
 					}
 
@@ -323,13 +328,14 @@ namespace VALSALOR.Tools
 		
 
 			//LinesWithOutEmptyOrCommentOut
+			private bool ListOfString_LinesWithOutEmptyOrCommentOut_TextString_processed = false;
 			private string _ListOfString_LinesWithOutEmptyOrCommentOut_TextString = "";
 			
 			public string ListOfString_LinesWithOutEmptyOrCommentOut_TextString
 			{
 				get
 				{
-					if (!ListOfString_LinesWithOutEmptyOrCommentOut_TextLines_processed)
+					if (!ListOfString_LinesWithOutEmptyOrCommentOut_TextString_processed)
 					{
 						_ListOfString_LinesWithOutEmptyOrCommentOut_TextString = "";
 						int Index = 0;
@@ -343,6 +349,7 @@ namespace VALSALOR.Tools
 							}
 							_ListOfString_LinesWithOutEmptyOrCommentOut_TextString = _ListOfString_LinesWithOutEmptyOrCommentOut_TextString + ListOfString_LinesWithOutEmptyOrCommentOut_TextLines[Index];
 						}
+						ListOfString_LinesWithOutEmptyOrCommentOut_TextString_processed = true;
 					
 					}
 
@@ -385,13 +392,14 @@ namespace VALSALOR.Tools
 			}
 
 			//LinesWithOutEmptyOrCommentOutWithOutExtendetCommentOutText
+			private bool ListOfString_LinesWithOutEmptyOrCommentOutWithOutExtendetCommentOutText_TextString_processed = false;
 			private string _ListOfString_LinesWithOutEmptyOrCommentOutWithOutExtendetCommentOutText_TextString = "";
 			
 			public string ListOfString_LinesWithOutEmptyOrCommentOutWithOutExtendetCommentOutText_TextString
 			{
 				get
 				{
-					if (!ListOfString_LinesWithOutEmptyOrCommentOutWithOutExtendetCommentOutText_TextLines_processed)
+					if (!ListOfString_LinesWithOutEmptyOrCommentOutWithOutExtendetCommentOutText_TextString_processed)
 					{
 						_ListOfString_LinesWithOutEmptyOrCommentOutWithOutExtendetCommentOutText_TextString = "";
 						int Index = 0;
@@ -405,6 +413,7 @@ namespace VALSALOR.Tools
 							}
 							_ListOfString_LinesWithOutEmptyOrCommentOutWithOutExtendetCommentOutText_TextString = _ListOfString_LinesWithOutEmptyOrCommentOutWithOutExtendetCommentOutText_TextString + ListOfString_LinesWithOutEmptyOrCommentOutWithOutExtendetCommentOutText_TextLines[Index];
 						}
+						ListOfString_LinesWithOutEmptyOrCommentOutWithOutExtendetCommentOutText_TextString_processed = true;
 					
 					}
 
@@ -504,8 +513,8 @@ namespace VALSALOR.Tools
 			/// <summary>
 			/// Earlier content is discarded first, so a read replaces the lines rather than adding
 			/// to them. The do-while reads at least once and stops when EndOfStream is true. On any
-			/// exception the list is cleared again, so a partial read leaves no lines, and the
-			/// error goes into Result.
+			/// exception the list is cleared again, so a partial read leaves no lines, the reader is
+			/// closed, and the error goes into Result.
 			/// </summary>
 			public void FileReadAllText(Encoding Encoding_in)
 			{
@@ -515,15 +524,14 @@ namespace VALSALOR.Tools
 					ResetToDefaultVaule();
 				
 				
-					var fsr = My.MyProject.Computer.FileSystem.OpenTextFileReader(FileDef.File_DPNE, Encoding_in);
-
-					do
+					using (var fsr = My.MyProject.Computer.FileSystem.OpenTextFileReader(FileDef.File_DPNE, Encoding_in))
 					{
-						ListOfString_AddString(fsr.ReadLine());
+						do
+						{
+							ListOfString_AddString(fsr.ReadLine());
+						}
+						while (!(fsr.EndOfStream));
 					}
-					while (!(fsr.EndOfStream));
-
-					fsr.Close();
 
 				
 					Result.ResetResultValuesToOk();
@@ -547,28 +555,27 @@ namespace VALSALOR.Tools
 			}
 			/// <summary>
 			/// WriteLine ends every line with a break, the last included. AppendFile_p true adds to
-			/// an existing file and false overwrites it. On success Result keeps its previous
-			/// value. On failure the loaded lines and views are cleared and the error is stored.
+			/// an existing file and false overwrites it. On success Result is reset to OK. On
+			/// failure the writer is closed, the loaded lines are kept and the error is stored.
 			/// </summary>
 			public void FileWriteAllText(string File_DPNE_p, List<string> StringList_p, Encoding Encoding_p, bool AppendFile_p)
 			{
 			
 				try
 				{
-					var fsr = My.MyProject.Computer.FileSystem.OpenTextFileWriter(File_DPNE_p, AppendFile_p, Encoding_p);
-				
-					foreach (var Text_p in StringList_p)
+					using (var fsr = My.MyProject.Computer.FileSystem.OpenTextFileWriter(File_DPNE_p, AppendFile_p, Encoding_p))
 					{
-						fsr.WriteLine(Text_p);
+						foreach (var Text_p in StringList_p)
+						{
+							fsr.WriteLine(Text_p);
+						}
 					}
-				
-					fsr.Close();
+
+					Result.ResetResultValuesToOk();
 				}
 
 				catch (Exception ex)
 				{
-					ResetToDefaultVaule();
-
 					Result.ReturnBol = false;
 					Result.Ex = ex;
 				}
@@ -608,7 +615,7 @@ namespace VALSALOR.Tools
 			/// </summary>
 			public void csvLine_ObjAdd(csv_cls.csvLine_cls csvLine_Obj_p)
 			{
-				ListOfString.Add(csvLine_Obj_p.csvRowCellsAsString());
+				ListOfString_AddString(csvLine_Obj_p.csvRowCellsAsString());
 			}
 
 			private char _csv_SplitChar;

@@ -28,20 +28,19 @@ namespace VALSALOR.Tools
 
             //add dir to current PATH
             CurPathEnvVar = Environment.GetEnvironmentVariable("PATH");
-            // The test is a case-insensitive substring match, so a part contained in any longer
-            // PATH entry counts as present. Example: inserting C:\Tools when PATH holds
-            // C:\Tools\bin changes nothing and returns PATH as read. An unset PATH makes ToUpper
-            // throw NullReferenceException, which is not caught.
-            if (CurPathEnvVar.ToUpper().Contains(PathInsert_p.ToUpper()) == false)
+            // The test compares whole PATH entries, case-insensitively, so inserting C:\Tools when
+            // PATH holds only C:\Tools\bin adds it. An unset PATH makes Split throw
+            // NullReferenceException, which is not caught.
+            if (CurPathEnvVar.Split(System.IO.Path.PathSeparator).Any(PathPart => string.Equals(PathPart, PathInsert_p, StringComparison.OrdinalIgnoreCase)) == false)
             {
                 //'Clean up current PATH env var - remove any head or ending extra ";" sep's:
                 CurPathEnvVar = CurPathEnvVar.Trim(System.IO.Path.PathSeparator);
                 // Trimming separators from both ends beforehand keeps this join from producing an
                 // empty entry such as ";;".
                 if (InsertEnd_p == true)
-                    CurPathEnvVar = CurPathEnvVar + ";" + PathInsert_p;
+                    CurPathEnvVar = CurPathEnvVar + System.IO.Path.PathSeparator + PathInsert_p;
                 else
-                    CurPathEnvVar = PathInsert_p + ";" + CurPathEnvVar;
+                    CurPathEnvVar = PathInsert_p + System.IO.Path.PathSeparator + CurPathEnvVar;
                 // Only this process and children it starts later see the change; the user and
                 // machine PATH stay as they were.
                 Environment.SetEnvironmentVariable("PATH", CurPathEnvVar, EnvironmentVariableTarget.Process);
@@ -73,14 +72,14 @@ namespace VALSALOR.Tools
                 {
                     pe.StartInfo = ExplorerStartInfo;
                     pe.Start();
+                    retInt = pe.Id;
                     try
                     {
                         // If WaitForInputIdle or anything after it throws, the inner catch
-                        // swallows it; when that happens before Id is read, the method returns 0
-                        // even though Explorer was started.
+                        // swallows it; the Id read above is still returned, as Explorer was
+                        // started.
                         pe.WaitForInputIdle(); //This works around very rare Process.Handle error.
-                        retInt = pe.Id;
-                        JF_WindowMgr.Win32Api.SetForegroundWindow(pe.Handle); //This line works around sometimes-explorer-window-starts-LOSTs-focus issue on Win7.
+                        JF_WindowMgr.Win32Api.SetForegroundWindow(pe.MainWindowHandle); //This line works around sometimes-explorer-window-starts-LOSTs-focus issue on Win7.
                     }
                     catch (Exception ex2)
                     {

@@ -76,7 +76,7 @@ namespace VALSALOR.Tools
                 {
                     try
                     {
-                        return (TValue)(Convert.ChangeType(newValue, t));
+                        return (TValue)(Convert.ChangeType(oValue, t));
                     }
                     catch (Exception ex)
                     {
@@ -121,7 +121,7 @@ namespace VALSALOR.Tools
             this.PropertyValueAddOrUpdate(propertyName, newValue);
             if (!object.Equals(oldValue, newValue) | forcePropertyChangedEvent)
             {
-                this.OnPropertyValueChanged(propertyName, oldValue, newValue);
+                this.OnPropertyValueChanged(propertyName, oldValue, newValue, forcePropertyChangedEvent);
             }
         }
         #region propertyDatailstuff

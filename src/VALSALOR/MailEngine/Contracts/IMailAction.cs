@@ -14,9 +14,10 @@ namespace VALSALOR.MailEngine.Contracts
 
         #region IMailActionContent ##################################################  LOAD/SAVE
         /// <summary>
-        /// This overload loads the content into the given MailData object.
+        /// This overload loads the content into the caller's MailData object; the ref parameter
+        /// lets the loaded object replace it.
         /// </summary>
-        void MailContent_MailData_LoadFromXMLFile ( VALSALOR.MailEngine.DomainModel.MailData_cls MailData_Obj, string XMLFile_DPNE );
+        void MailContent_MailData_LoadFromXMLFile ( ref VALSALOR.MailEngine.DomainModel.MailData_cls MailData_Obj, string XMLFile_DPNE );
         /// <summary>
         /// This overload loads into the standard object held by the implementation.
         /// </summary>

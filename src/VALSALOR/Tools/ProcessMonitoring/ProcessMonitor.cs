@@ -87,6 +87,9 @@ namespace VALSALOR.Tools.ProcessMonitoring
             {
 
             ProcessMonitoringResults monitoringResults = new ProcessMonitoringResults ();
+            // StartTime is read while the process still runs; once it has exited the Process
+            // object may throw instead of answering.
+            monitoringResults.StartTime = processToMonitor.StartTime;
 
             IAbortConditionMonitorFactory abortConditionMonitorFactory = new AbortConditionMonitorFactory ();
             using ( IAbortConditionMonitor abortConditionMonitor
@@ -125,11 +128,6 @@ namespace VALSALOR.Tools.ProcessMonitoring
 
                     }
                 while ( !processToMonitor.HasExited && !abortConditionMonitor.AbortConditionTriggered && !ProcessMonitoringloopEventArgs.CancelMonitoring && !ProcessMonitoringloopEventArgs.KillMonitoredProcess );
-
-
-                // StartTime is read from the Process object, which may throw when the process
-                // information cannot be read.
-                monitoringResults.StartTime = processToMonitor.StartTime;
 
                 //if the process has ended normally, get information about how it ended
                 if ( processToMonitor.HasExited )
@@ -177,9 +175,9 @@ namespace VALSALOR.Tools.ProcessMonitoring
 
                         monitoringResults.EndType = ProcessEndType.Terminated;
                         monitoringResults.EndTime = DateTime.Now;
-                        // AbortReason comes from the abort monitor even when the kill was
-                        // requested by a loop subscriber.
-                        monitoringResults.TerminateReason = abortConditionMonitor.AbortReason;
+                        // AbortReason comes from the abort monitor only when one of its rules
+                        // fired; otherwise a loop subscriber requested the kill.
+                        monitoringResults.TerminateReason = abortConditionMonitor.AbortConditionTriggered ? abortConditionMonitor.AbortReason : "kill requested by a loop subscriber";
                         }
                     else
                         {

@@ -32,7 +32,7 @@ namespace Melvoro.FreeSMTP
         {
             MimeWriter writer = new MimeWriter();
             writer.Charset = System.Text.Encoding.UTF8;
-            writer.ContentId = message.Subject;
+            writer.Subject = message.Subject;
             writer.From.Add(message.From.Email, message.From.Name);
             foreach (Recipient recipient in message.Recipients)
             {

@@ -65,7 +65,7 @@ namespace Melvoro.EasyMail.Internal
 		public string Path;
 		public SourceFlags Flags;
 		public TransferEncoding Encoding;
-		public string Label;
+		public string CustomHeaders;
 
 		public long GetSize()
 		{
@@ -74,11 +74,11 @@ namespace Melvoro.EasyMail.Internal
 	}
 
 	/// <summary>
-	/// A message body; ContentId holds its media type.
+	/// A message body with its media type and charset.
 	/// </summary>
 	internal class TextContentSource : ContentSource
 	{
-		public string ContentId;
+		public string ContentType;
 		public System.Text.Encoding Charset;
 	}
 

@@ -13,11 +13,11 @@ namespace Melvoro.EasyMail.Internal
 		#region init: Declarations
 
 		private TextContentCollection m_Parts;
-		private string m_sPreamble;
+		private string m_sMessageId;
 		private PlainHeaderAdder m_From;
 		private TypedHeaderAdder m_Recipients;
 		private FileContentCollection m_Attachments;
-		private string m_sContentId;
+		private string m_sSubject;
 		private string m_sPriority;
 		private string m_sCustomHeaders;
 		private System.Text.Encoding m_Charset;
@@ -287,11 +287,11 @@ namespace Melvoro.EasyMail.Internal
 				writer.WriteText("\"\r\n", false);
 			}
 
-			if (oFile.Label != null)
+			if (oFile.CustomHeaders != null)
 			{
-				if (oFile.Label.Length > 0)
+				if (oFile.CustomHeaders.Length > 0)
 				{
-					writer.WriteText(oFile.Label, false);
+					writer.WriteText(oFile.CustomHeaders, false);
 				}
 			}
 
@@ -363,15 +363,14 @@ namespace Melvoro.EasyMail.Internal
 			{
 				writer.WriteText("Content-type: ", false);
 
-				// For a body part ContentId holds the media type; text/plain is used when it is
-				// null. The charset defaults to US-ASCII.
-				if (oPart.ContentId == null)
+				// text/plain is used when ContentType is null. The charset defaults to US-ASCII.
+				if (oPart.ContentType == null)
 				{
 					writer.WriteText("text/plain", false);
 				}
 				else
 				{
-					writer.WriteText(oPart.ContentId, false);
+					writer.WriteText(oPart.ContentType, false);
 				}
 
 				writer.WriteText("; charset=", false);
@@ -400,11 +399,11 @@ namespace Melvoro.EasyMail.Internal
 				}
 			}
 
-			if (oPart.Label != null)
+			if (oPart.CustomHeaders != null)
 			{
-				if (oPart.Label.Length > 0)
+				if (oPart.CustomHeaders.Length > 0)
 				{
-					writer.WriteText(oPart.Label, false);
+					writer.WriteText(oPart.CustomHeaders, false);
 				}
 			}
 
@@ -464,15 +463,15 @@ namespace Melvoro.EasyMail.Internal
 
 		private long WriteHeaders(ISmtpConnection oFeeder, SmtpSendOptions oSendOptions)
 		{
-			// Each option flag suppresses its header, except Sender, which must be set for BCC to
+			// Each option flag suppresses its header, except Bcc, which must be set for BCC to
 			// be written.
-			if ((this.Options & MimeOptions.Attachments) == 0)
+			if ((this.Options & MimeOptions.NoFrom) == 0)
 			{
 				oFeeder.WriteText("From: ", false);
 				WriteAddresses(this.From, oFeeder, RecipientKind.From, this.Charset);
 			}
 
-			if ((this.Options & MimeOptions.Recipients) == 0)
+			if ((this.Options & MimeOptions.NoRecipients) == 0)
 			{
 				if (this.Recipients.FindByType(RecipientKind.To) != null)
 				{
@@ -486,7 +485,7 @@ namespace Melvoro.EasyMail.Internal
 					WriteAddresses(this.Recipients, oFeeder, RecipientKind.Cc, this.Charset);
 				}
 
-				if ((this.Options & MimeOptions.Sender) != 0)
+				if ((this.Options & MimeOptions.Bcc) != 0)
 				{
 					if (this.Recipients.FindByType(RecipientKind.Bcc) != null)
 					{
@@ -496,15 +495,15 @@ namespace Melvoro.EasyMail.Internal
 				}
 			}
 
-			if ((this.Options & MimeOptions.Headers) == 0)
+			if ((this.Options & MimeOptions.NoMessageId) == 0)
 			{
 				oFeeder.WriteText("Message-ID: <", false);
 
-				// Preamble is used as the Message-ID only with send options; WriteTo passes null,
+				// MessageId is used only with send options; WriteTo passes null,
 				// so it always generates one.
-				if (oSendOptions != null && this.Preamble.Length > 0)
+				if (oSendOptions != null && this.MessageId.Length > 0)
 				{
-					oFeeder.WriteText(this.Preamble, false);
+					oFeeder.WriteText(this.MessageId, false);
 				}
 				else
 				{
@@ -533,7 +532,7 @@ namespace Melvoro.EasyMail.Internal
 				oFeeder.WriteText(">\r\n", false);
 			}
 
-			if ((this.Options & MimeOptions.Priority) == 0)
+			if ((this.Options & MimeOptions.NoDate) == 0)
 			{
 				DateTime oNow = DateTime.Now;
 				// A new DateTimeFormatInfo is culture-invariant, so day and month names are always
@@ -562,12 +561,11 @@ namespace Melvoro.EasyMail.Internal
 				}
 			}
 
-			if (this.ContentId != null)
+			if (this.Subject != null)
 			{
-				if (this.ContentId.Length > 0)
+				if (this.Subject.Length > 0)
 				{
-					// The subject is stored in ContentId.
-					oFeeder.WriteText("Subject: " + EncodedWordEncode(this.ContentId, this.Charset) + "\r\n", false);
+					oFeeder.WriteText("Subject: " + EncodedWordEncode(this.Subject, this.Charset) + "\r\n", false);
 				}
 			}
 
@@ -728,10 +726,10 @@ namespace Melvoro.EasyMail.Internal
 		/// <summary>
 		/// Message-ID written when the message is sent with send options.
 		/// </summary>
-		public string Preamble
+		public string MessageId
 		{
-			get { return m_sPreamble; }
-			set { m_sPreamble = value; }
+			get { return m_sMessageId; }
+			set { m_sMessageId = value; }
 		}
 
 		/// <summary>
@@ -761,10 +759,10 @@ namespace Melvoro.EasyMail.Internal
 		/// <summary>
 		/// Subject of the message.
 		/// </summary>
-		public string ContentId
+		public string Subject
 		{
-			get { return m_sContentId; }
-			set { m_sContentId = value; }
+			get { return m_sSubject; }
+			set { m_sSubject = value; }
 		}
 
 		/// <summary>
@@ -778,7 +776,7 @@ namespace Melvoro.EasyMail.Internal
 		/// <summary>
 		/// Sets the composed value of priority.
 		/// </summary>
-		public void Add(string sPriority)
+		public void SetPriority(string sPriority)
 		{
 			m_sPriority = sPriority;
 		}
@@ -806,12 +804,12 @@ namespace Melvoro.EasyMail.Internal
 		internal enum MimeOptions : int
 		{
 			None = 0,
-			Attachments = 1,
-			Priority = 2,
-			Headers = 4,
-			Recipients = 8,
-			Encoding = 16,
-			Sender = 32,
+			NoFrom = 1,
+			NoDate = 2,
+			NoMessageId = 4,
+			NoRecipients = 8,
+			NoAuth = 16,
+			Bcc = 32,
 		}
 	}
 }

@@ -366,7 +366,7 @@ namespace Melvoro.EasyMail.Internal.SMTP
 				StringBuilder from_bldr = new StringBuilder(BufferSize);
 				from_bldr.Append("MAIL FROM:<" + CommandArgument(((HeaderEntry)message.From.Current).Name) + ">");
 
-				if (supportsAuth && (message.Options & MimeWriter.MimeOptions.Encoding) == 0)
+				if (supportsAuth && (message.Options & MimeWriter.MimeOptions.NoAuth) == 0)
 				{
 					from_bldr.Append(" AUTH=<" + CommandArgument(((HeaderEntry)message.From.Current).Name) + ">");
 				}

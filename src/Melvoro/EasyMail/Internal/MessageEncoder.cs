@@ -21,12 +21,12 @@ namespace Melvoro.EasyMail.Internal
         /// Base64-encodes the text in the given encoding and writes it as CRLF-terminated lines,
         /// advancing the shared progress counter by bytes encoded.
         /// </summary>
-        internal static long EncodeBase64Text(string attachedFilesText, ISmtpConnection writer, ProgressHandler progress_, ref long tProgressDone_, long tProgressTotal_, Encoding encoding)
+        internal static long EncodeBase64Text(string text, ISmtpConnection writer, ProgressHandler progress_, ref long tProgressDone_, long tProgressTotal_, Encoding encoding)
         {
 			// Chunks of 75 bytes encode to 100 base64 characters per line; 75 is a multiple of 3,
 			// so only the last chunk can carry '=' padding.
 			int bytes = 75;
-			byte[] stringBytes = encoding.GetBytes(attachedFilesText);
+			byte[] stringBytes = encoding.GetBytes(text);
 			int length = stringBytes.Length;
 			int pos = 0;
 
@@ -53,7 +53,7 @@ namespace Melvoro.EasyMail.Internal
 
 			// Returns the character count of the input, not the byte count or the number of
 			// characters written.
-			return attachedFilesText.Length;
+			return text.Length;
 		}
 
 		/// <summary>
@@ -334,8 +334,7 @@ namespace Melvoro.EasyMail.Internal
 			try
 			{
 				in_Stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-				int bytesRead = 1;
-				bytesRead = in_Stream.Read(buffer, 0, bufferSize);
+				int bytesRead = in_Stream.Read(buffer, 0, bufferSize);
 
 				while (bytesRead > 0)
 				{
@@ -434,8 +433,7 @@ namespace Melvoro.EasyMail.Internal
 			
 			while( startComment != -1 )
 			{
-				int endComment = 0;
-				endComment = returnStr.IndexOf( ")", startComment);
+				int endComment = returnStr.IndexOf( ")", startComment);
 
 				if( endComment  == -1 )
 					break;

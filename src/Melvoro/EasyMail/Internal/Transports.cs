@@ -26,7 +26,7 @@ namespace Melvoro.EasyMail.Internal
 			return 0;
 		}
 
-		public long WriteText(string textIn_, bool echoToConsole_)
+		public long WriteText(string textIn_, bool log_)
 		{
 			_string.Append(textIn_);
 			return 0;
@@ -35,7 +35,7 @@ namespace Melvoro.EasyMail.Internal
 		/// <summary>
 		/// The encoding is ignored; text is stored as given.
 		/// </summary>
-		public long WriteTextEncoded(string textIn_, bool echoToConsole_, Encoding encoding_)
+		public long WriteTextEncoded(string textIn_, bool log_, Encoding encoding_)
 		{
 			_string.Append(textIn_);
 			return 0;
@@ -148,9 +148,9 @@ namespace Melvoro.EasyMail.Internal
             return GetLine(out stringIn_, count_);
         }
 
-        long ISmtpConnection.SendText(string textIn_, bool echoToConsole_)
+        long ISmtpConnection.SendText(string textIn_, bool log_)
         {
-            return WriteText(textIn_, echoToConsole_);
+            return WriteText(textIn_, log_);
         }
 
         long ISmtpConnection.ConnectToHost(string host_, int port_)
@@ -172,7 +172,7 @@ namespace Melvoro.EasyMail.Internal
     }
 
 
-	#region FileEncode
+	#region StreamTransport
 
 	/// <summary>
 	/// Writes to a file or an attached stream. Text goes through the StreamWriter and bytes go
@@ -227,13 +227,13 @@ namespace Melvoro.EasyMail.Internal
 			return 0;
 		}
 
-		public long WriteText(string textIn_, bool echoToConsole_)
+		public long WriteText(string textIn_, bool log_)
 		{
 			_writer.Write(textIn_);
 			return 0;
 		}
 
-		public long WriteTextEncoded(string textIn_, bool echoToConsole_, Encoding Encoding_)
+		public long WriteTextEncoded(string textIn_, bool log_, Encoding Encoding_)
 		{
 			// Bypasses the StreamWriter; any text still buffered in it lands after these bytes
 			// unless flushed first.
@@ -362,9 +362,9 @@ namespace Melvoro.EasyMail.Internal
 	    return ReadLine(out stringIn_, count_);
 	}
 
-	long ISmtpConnection.SendText(string textIn_, bool echoToConsole_)
+	long ISmtpConnection.SendText(string textIn_, bool log_)
 	{
-	    return WriteText(textIn_, echoToConsole_);
+	    return WriteText(textIn_, log_);
 	}
 
 	long ISmtpConnection.ConnectToHost(string host_, int port_)
@@ -384,5 +384,5 @@ namespace Melvoro.EasyMail.Internal
 
 	#endregion
 	}
-	#endregion FileEncode
+	#endregion StreamTransport
 }

@@ -276,7 +276,7 @@ namespace Melvoro.EasyMail.Internal.SMTP
 				options.Progress("", ProgressEvents.Progress, progress, total, 0, options.UserState, 0);
 
 			//Say RCPT TO. Loop for each recipient.			
-			Array addressArray = recipients.Split(',');
+			string[] addressArray = recipients.Split(',');
 			foreach(string addr in addressArray)
 			{
 				s=SendCommand("RCPT TO:<" + CommandArgument(MessageEncoder.RemoveComments(addr)) + ">\r\n", false);
@@ -577,7 +577,7 @@ namespace Melvoro.EasyMail.Internal
     {
       // The collection is its own enumerator, so two loops over the same collection at once share
       // one position.
-      return (System.Collections.IEnumerator)(object)this; 
+      return (System.Collections.IEnumerator)this;
     }
 
     public bool MoveNext ()
@@ -747,7 +747,7 @@ namespace Melvoro.EasyMail.Internal
      // One StreamReader serves the whole connection, so replies that arrived together, such as
      // pipelined ones, stay buffered for the next call.
      System.IO.StreamReader sr = reader;
-     String res="";res = sr.ReadLine();
+     String res = sr.ReadLine();
      if(res!=null)
      {
       // One empty line before the reply is skipped, such as the blank line left by the "\r\n.\r\n"

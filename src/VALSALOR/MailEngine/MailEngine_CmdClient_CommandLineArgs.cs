@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using System.Collections.ObjectModel;
 using System.Reflection;
 
@@ -261,8 +260,8 @@ namespace VALSALOR.MailEngine
             get
             {
 
-                StringBuilder IageCommandLineArgs_lp_Report = new StringBuilder("CommandLineArgs transmitted:");
-                IageCommandLineArgs_lp_Report.AppendLine();
+                StringBuilder CommandLineArgsReport = new StringBuilder("CommandLineArgs transmitted:");
+                CommandLineArgsReport.AppendLine();
                 int KennziffernBreak2 = 0;
                 foreach (string strMyArgLoop in MyAppl_CommandLineArgs)
                 {
@@ -270,43 +269,43 @@ namespace VALSALOR.MailEngine
 
                     if (KennziffernBreak2 % 2 == 0)
                     {
-                        IageCommandLineArgs_lp_Report.AppendLine(" " + strMyArgLoop);
+                        CommandLineArgsReport.AppendLine(" " + strMyArgLoop);
                     }
                     else
                     {
-                        IageCommandLineArgs_lp_Report.Append(strMyArgLoop);
+                        CommandLineArgsReport.Append(strMyArgLoop);
                     }
                 }
 
                 // Closes the last line when the argument count is odd and separates the two
                 // reports.
-                IageCommandLineArgs_lp_Report.AppendLine(" " + Strings.StrDup(45, "-"));
+                CommandLineArgsReport.AppendLine(" " + Strings.StrDup(45, "-"));
 
 
-                IageCommandLineArgs_lp_Report.AppendLine("CommandLineArgs determined:");
+                CommandLineArgsReport.AppendLine("CommandLineArgs determined:");
                 if (MailDataXMLFile != "")
                 {
-                    IageCommandLineArgs_lp_Report.AppendLine(" -MailDataXMLFile=[" +  MailDataXMLFile + "]");
+                    CommandLineArgsReport.AppendLine(" -MailDataXMLFile=[" +  MailDataXMLFile + "]");
                 }
 
                 if (RecToAdd != "")
                 {
-                    IageCommandLineArgs_lp_Report.AppendLine(" -RecToAdd=[" + RecToAdd + "]");
+                    CommandLineArgsReport.AppendLine(" -RecToAdd=[" + RecToAdd + "]");
                 }
                 if (RecCcAdd != "")
                 {
-                    IageCommandLineArgs_lp_Report.AppendLine(" -RecCcAdd=[" + RecCcAdd + "]");
+                    CommandLineArgsReport.AppendLine(" -RecCcAdd=[" + RecCcAdd + "]");
                 }
                 if (RecBcAdd != "")
                 {
-                    IageCommandLineArgs_lp_Report.AppendLine(" -RecBcAdd=[" + RecBcAdd + "]");
+                    CommandLineArgsReport.AppendLine(" -RecBcAdd=[" + RecBcAdd + "]");
                 }
 
 
 
                 if (Subject != "")
                 {
-                    IageCommandLineArgs_lp_Report.AppendLine(" -Subject=[" + Subject + "]");
+                    CommandLineArgsReport.AppendLine(" -Subject=[" + Subject + "]");
                 }
 
 
@@ -314,55 +313,55 @@ namespace VALSALOR.MailEngine
 
                 if (BodyTextAppendNewLine != "")
                 {
-                    IageCommandLineArgs_lp_Report.AppendLine(" -BodyTextAddLine=[" + BodyTextAppendNewLine + "]");
+                    CommandLineArgsReport.AppendLine(" -BodyTextAddLine=[" + BodyTextAppendNewLine + "]");
 
                 }
                 if (BodyTextReadFromFile != "")
                 {
-                    IageCommandLineArgs_lp_Report.AppendLine(" -BodyTextAddLine=[" + BodyTextReadFromFile + "]");
+                    CommandLineArgsReport.AppendLine(" -BodyTextAddLine=[" + BodyTextReadFromFile + "]");
 
                 }
                 if (BodyTextReadFromFileAppendToBodyText != "")
                 {
-                    IageCommandLineArgs_lp_Report.AppendLine(" -BodyTextAddLine=[" + BodyTextReadFromFileAppendToBodyText + "]");
+                    CommandLineArgsReport.AppendLine(" -BodyTextAddLine=[" + BodyTextReadFromFileAppendToBodyText + "]");
 
                 }
 
                 if (Pause == true)
                 {
-                    IageCommandLineArgs_lp_Report.AppendLine(" -Pause=[" + Pause.ToString() + "]");
+                    CommandLineArgsReport.AppendLine(" -Pause=[" + Pause.ToString() + "]");
                 }
 
                 if (Help == true)
                 {
-                    IageCommandLineArgs_lp_Report.AppendLine(" -Help=[" + Help.ToString() + "]");
+                    CommandLineArgsReport.AppendLine(" -Help=[" + Help.ToString() + "]");
                 }
                 if (Verbose == true)
                 {
-                    IageCommandLineArgs_lp_Report.AppendLine(" -Verbose=[" + Verbose.ToString() + "]");
+                    CommandLineArgsReport.AppendLine(" -Verbose=[" + Verbose.ToString() + "]");
                 }
 
                 if (Sender != "")
                 {
-                    IageCommandLineArgs_lp_Report.AppendLine(" -Sender=[" + Sender + "]");
+                    CommandLineArgsReport.AppendLine(" -Sender=[" + Sender + "]");
                 }
                 
                 if (Subject != "")
                 { 
-                    IageCommandLineArgs_lp_Report.AppendLine(" -Subject=[" + Subject + "]"); 
+                    CommandLineArgsReport.AppendLine(" -Subject=[" + Subject + "]"); 
                 }
 
                 if (SmtpServer != "")
                 {
-                    IageCommandLineArgs_lp_Report.AppendLine(" -SmtpServer=[" + SmtpServer + "]");
+                    CommandLineArgsReport.AppendLine(" -SmtpServer=[" + SmtpServer + "]");
                 }
 
                 if (MailSend == true)
                 {
-                    IageCommandLineArgs_lp_Report.AppendLine(" -MailSend=[" + MailSend.ToString() + "]");
+                    CommandLineArgsReport.AppendLine(" -MailSend=[" + MailSend.ToString() + "]");
                 }
 
-                return IageCommandLineArgs_lp_Report.ToString();
+                return CommandLineArgsReport.ToString();
             }
         }
 
@@ -572,7 +571,7 @@ namespace VALSALOR.MailEngine
             }
             else if (PropertyTypeString == typeof(String).ToString())
             {
-                Parsed2ObjectTypeOut = Convert.ToString(ParamString);
+                Parsed2ObjectTypeOut = ParamString;
             }
 
             return Parsed2ObjectTypeOut;

@@ -94,8 +94,7 @@ namespace VALSALOR.MailEngine
                     // passed here has no effect on the sender.
                     if (ArgsRead.Sender != "")
                     {
-                        Recipient_cls MySender = new Recipient_cls();
-                        MySender = RecipentParse(ArgsRead.Sender, RecipientType.BcRec);
+                        Recipient_cls MySender = RecipentParse(ArgsRead.Sender, RecipientType.BcRec);
                         MyMailDataContract.SenderSet(MySender.MailAddress, MySender.RealName);
                     }
 
@@ -175,8 +174,7 @@ namespace VALSALOR.MailEngine
                 private Recipient_cls RecipentParse(string RecipentStringToParse, RecipientType RecipientTypeIn)
                 {
                     Recipient_cls RecipentParseOut = new Recipient_cls();
-                    string MyAddress = RecipentStringToParse;
-                    string[] RecParse = MyAddress.Split(new string[] { "##", "#" }, StringSplitOptions.None);
+                    string[] RecParse = RecipentStringToParse.Split(new string[] { "##", "#" }, StringSplitOptions.None);
                     RecipentParseOut.RecipentType = RecipientTypeIn;
                     // With a separator, the first part is the address only if it holds '@'.
                     // Otherwise the second part is taken as the address without any check. Parts

@@ -295,7 +295,6 @@ namespace VALSALOR.Tools {
             }
             catch (ResolutionFailedException ext) {
                 ProjectData.SetProjectError(ext);
-                ResolutionFailedException ex = ext;
                 MyAppl_TitleShortGet_rs = "ApplInf:";
                 ProjectData.ClearProjectError();
             }

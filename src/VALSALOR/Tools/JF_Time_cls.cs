@@ -68,7 +68,6 @@ namespace VALSALOR.Tools {
             }
             catch (System.Exception ext) {
                 ProjectData.SetProjectError(ext);
-                System.Exception ex = ext;
                 returnText_str = "Estimation-time not calulated";
                 // On failure the caller gets PercentDone_r -1 and DoRunOk_r false along with the
                 // fallback text.
@@ -151,28 +150,28 @@ namespace VALSALOR.Tools {
             string ddDay_loc = dt_loc.Day.ToString("00");
             string mmMonth_loc = dt_loc.Month.ToString("00");
             // Takes the last two digits of the four-digit year for the yy layouts.
-            string y_yearLast_loc = dt_loc.Year.ToString("0000").Substring(2);
-            string y_yearLastTwo_loc = dt_loc.Year.ToString("0000");
+            string yy_yearLastTwo_loc = dt_loc.Year.ToString("0000").Substring(2);
+            string yyyy_year_loc = dt_loc.Year.ToString("0000");
             string h_hourLatetwo_loc = dt_loc.Hour.ToString("00");
             string m_minuteLatetwo_loc = dt_loc.Minute.ToString("00");
             string s_secondLatetwo_loc = dt_loc.Second.ToString("00");
             if ((DateTimeFormat_enum_p == JF_Time_cls.DateTimeF_enum.dd_MM_yy)) {
-                return (ddDay_loc + ("." + (mmMonth_loc + ("." + y_yearLast_loc))));
+                return (ddDay_loc + ("." + (mmMonth_loc + ("." + yy_yearLastTwo_loc))));
             }
             if ((DateTimeFormat_enum_p == JF_Time_cls.DateTimeF_enum.dd_MM_yyyy)) {
-                return (ddDay_loc + ("." + (mmMonth_loc + ("." + y_yearLastTwo_loc))));
+                return (ddDay_loc + ("." + (mmMonth_loc + ("." + yyyy_year_loc))));
             }
             if ((DateTimeFormat_enum_p == JF_Time_cls.DateTimeF_enum.dd_MM_yy_hh_mm)) {
-                return (ddDay_loc + ("." + (mmMonth_loc + ("." + (y_yearLast_loc + (" " + (h_hourLatetwo_loc + (":" + m_minuteLatetwo_loc))))))));
+                return (ddDay_loc + ("." + (mmMonth_loc + ("." + (yy_yearLastTwo_loc + (" " + (h_hourLatetwo_loc + (":" + m_minuteLatetwo_loc))))))));
             }
             if ((DateTimeFormat_enum_p == JF_Time_cls.DateTimeF_enum.dd_MM_yy_hh_mm_ss)) {
-                return (ddDay_loc + ("." + (mmMonth_loc + ("." + (y_yearLast_loc + (" " + (h_hourLatetwo_loc + (":" + (m_minuteLatetwo_loc + (":" + s_secondLatetwo_loc))))))))));
+                return (ddDay_loc + ("." + (mmMonth_loc + ("." + (yy_yearLastTwo_loc + (" " + (h_hourLatetwo_loc + (":" + (m_minuteLatetwo_loc + (":" + s_secondLatetwo_loc))))))))));
             }
             if ((DateTimeFormat_enum_p == JF_Time_cls.DateTimeF_enum.dd_MM_yyyy_hh_mm)) {
-                return (ddDay_loc + ("." + (mmMonth_loc + ("." + (y_yearLastTwo_loc + (" " + (h_hourLatetwo_loc + (":" + m_minuteLatetwo_loc))))))));
+                return (ddDay_loc + ("." + (mmMonth_loc + ("." + (yyyy_year_loc + (" " + (h_hourLatetwo_loc + (":" + m_minuteLatetwo_loc))))))));
             }
             if ((DateTimeFormat_enum_p == JF_Time_cls.DateTimeF_enum.dd_MM_yyyy_hh_mm_ss)) {
-                return (ddDay_loc + ("." + (mmMonth_loc + ("." + (y_yearLastTwo_loc + (" " + (h_hourLatetwo_loc + (":" + (m_minuteLatetwo_loc + (":" + s_secondLatetwo_loc))))))))));
+                return (ddDay_loc + ("." + (mmMonth_loc + ("." + (yyyy_year_loc + (" " + (h_hourLatetwo_loc + (":" + (m_minuteLatetwo_loc + (":" + s_secondLatetwo_loc))))))))));
             }
             if ((DateTimeFormat_enum_p == JF_Time_cls.DateTimeF_enum.hh_mm_ss)) {
                 return (h_hourLatetwo_loc + (":" + (m_minuteLatetwo_loc + (":" + s_secondLatetwo_loc))));

@@ -64,7 +64,7 @@ namespace VALSALOR.Tools {
                 // holding 42 with t = int converts through "42" to 42.
                 return CTypeTryDefault(DataRowIn[ItemColName].ToString(), ref DefaultValue);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return DefaultValue;
             }
@@ -146,7 +146,7 @@ namespace VALSALOR.Tools {
                 else
                     return "ERR";
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return "ERR";
             }
@@ -176,7 +176,7 @@ namespace VALSALOR.Tools {
                 result = Microsoft.VisualBasic.CompilerServices.Conversions.ToGenericParameter<TEnum>(tmpResult);
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return false;
             }
@@ -212,14 +212,14 @@ namespace VALSALOR.Tools {
             {
                 F.Serialize(S, value);
                 int Length = (int)S.Length;
-                Byte[] Bytes = new Byte[Length - 1 + 1];
+                Byte[] Bytes = new Byte[Length];
                 // After Serialize the position sits at the end of the stream, so it must be moved
                 // back to the start or Read would copy nothing.
                 S.Seek(0, System.IO.SeekOrigin.Begin);
                 S.Read(Bytes, 0, Length);
                 return Bytes;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return null;
             }
@@ -239,7 +239,7 @@ namespace VALSALOR.Tools {
                 // type that cannot convert to t gives default(t) instead of an exception.
                 return CTypeTryDefault(tmpObj, ref defaultValue);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return default(t);
             }
@@ -276,7 +276,7 @@ namespace VALSALOR.Tools {
                 // into default(t).
                 return CTypeTryDefault(value, ref defaultValue);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return default(t);
             }
@@ -352,7 +352,6 @@ namespace VALSALOR.Tools {
         /// </summary>
         public static bool EveryTimeDoEvaluate(Int64 CurrentN, Int64 TrueEveryNTimes, params Int64[] TrueIfEqual)
         {
-            Int64 TrueIfEqualEnumValue;
             bool tmpretdat = false;
 
             // Returns true at the first value for which the single-value overload is true and
@@ -360,9 +359,8 @@ namespace VALSALOR.Tools {
             // multiple of TrueEveryNTimes.
             if (TrueIfEqual.Length == 0)
                 return CurrentN % TrueEveryNTimes == 0;
-            foreach (var TrueIfEqualEnumValue_loopVariable in TrueIfEqual)
+            foreach (var TrueIfEqualEnumValue in TrueIfEqual)
             {
-                TrueIfEqualEnumValue = TrueIfEqualEnumValue_loopVariable;
                 tmpretdat = EveryTimeDoEvaluate(CurrentN, TrueEveryNTimes, TrueIfEqualEnumValue);
                 if (tmpretdat)
                     break;
@@ -485,7 +483,7 @@ namespace VALSALOR.Tools {
             // The Mono.Runtime type is present only inside the Mono runtime; passing false makes
             // GetType return null instead of throwing when it is absent.
             System.Type mType = System.Type.GetType("Mono.Runtime", false);
-            return ((object)mType != null);
+            return (mType != null);
         }
 
         private static bool InterfaceFilter(System.Type typeObj, object criteriaObj)

@@ -58,10 +58,9 @@ namespace VALSALOR.Tools
 			{
 				csvLine_cls csvLine_Obj = new csvLine_cls();
 
-				foreach (string str_loopVariable in NewString_p.Split(SplitChar))
+				foreach (string CellString in NewString_p.Split(SplitChar))
 				{
-					var StringTemp = str_loopVariable;
-					csvLine_Obj.csvRowCell.Add(StringTemp);
+					csvLine_Obj.csvRowCell.Add(CellString);
 				}
 				csvLines.Add(csvLine_Obj);
 			}
@@ -94,9 +93,8 @@ namespace VALSALOR.Tools
 				public string csvRowCellsAsString()
 				{
 					string csvRowCellsAsString = "";
-					foreach (string str_loopVariable in csvRowCell)
+					foreach (string CellString in csvRowCell)
 					{
-						var CellString = str_loopVariable;
 						csvRowCellsAsString = csvRowCellsAsString + CellString + ";";
 					}
 					return csvRowCellsAsString;
@@ -263,8 +261,7 @@ namespace VALSALOR.Tools
 						_ListOfString_LinesWithOutEmpty_TextString = "";
 						int Index = 0;
 					
-						int tempForEndVar = ListOfString_LinesWithOutEmpty_TextLines.Count - 1;
-						for (Index = 0; Index <= tempForEndVar; Index++)
+						for (Index = 0; Index <= ListOfString_LinesWithOutEmpty_TextLines.Count - 1; Index++)
 						{
 							if (Index > 0)
 							{
@@ -340,8 +337,7 @@ namespace VALSALOR.Tools
 						_ListOfString_LinesWithOutEmptyOrCommentOut_TextString = "";
 						int Index = 0;
 					
-						int tempForEndVar2 = ListOfString_LinesWithOutEmptyOrCommentOut_TextLines.Count - 1;
-						for (Index = 0; Index <= tempForEndVar2; Index++)
+						for (Index = 0; Index <= ListOfString_LinesWithOutEmptyOrCommentOut_TextLines.Count - 1; Index++)
 						{
 							if (Index > 0)
 							{
@@ -404,8 +400,7 @@ namespace VALSALOR.Tools
 						_ListOfString_LinesWithOutEmptyOrCommentOutWithOutExtendetCommentOutText_TextString = "";
 						int Index = 0;
 					
-						int tempForEndVar3 = ListOfString_LinesWithOutEmptyOrCommentOutWithOutExtendetCommentOutText_TextLines.Count - 1;
-						for (Index = 0; Index <= tempForEndVar3; Index++)
+						for (Index = 0; Index <= ListOfString_LinesWithOutEmptyOrCommentOutWithOutExtendetCommentOutText_TextLines.Count - 1; Index++)
 						{
 							if (Index > 0)
 							{
@@ -449,8 +444,7 @@ namespace VALSALOR.Tools
 					{
 						_ListOfString_TextString = "";
 						int Index = 0;
-						int tempForEndVar4 = ListOfString.Count - 1;
-						for (Index = 0; Index <= tempForEndVar4; Index++)
+						for (Index = 0; Index <= ListOfString.Count - 1; Index++)
 						{
 							if (Index > 0)
 							{

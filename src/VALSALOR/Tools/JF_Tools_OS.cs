@@ -81,7 +81,7 @@ namespace VALSALOR.Tools
                         pe.WaitForInputIdle(); //This works around very rare Process.Handle error.
                         JF_WindowMgr.Win32Api.SetForegroundWindow(pe.MainWindowHandle); //This line works around sometimes-explorer-window-starts-LOSTs-focus issue on Win7.
                     }
-                    catch (Exception ex2)
+                    catch (Exception)
                     {
                         //keep going..
                     }
@@ -174,11 +174,11 @@ namespace VALSALOR.Tools
                 {
                     // Sized for every address first, since the number of IPv4 entries is not known
                     // until the loop has run.
-                    retIPv4sAsStrings = new string[localIPs.Length - 1 + 1];
+                    retIPv4sAsStrings = new string[localIPs.Length];
                     int tmpstrAryInd = 0;
                     for (int tmpInd = 0; tmpInd <= localIPs.Length - 1; tmpInd++)
                     {
-                        System.Net.IPAddress curIP = (System.Net.IPAddress)localIPs.GetValue(tmpInd);
+                        System.Net.IPAddress curIP = localIPs[tmpInd];
                         // IPv6 and other families are skipped, so tmpstrAryInd counts only the
                         // IPv4 entries written, packed from index 0.
                         if (curIP.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
@@ -192,12 +192,12 @@ namespace VALSALOR.Tools
                     if (tmpstrAryInd > 0)
                     {
                         //Need the array to be exactly as big as the number of IPv4s, so define a second array that size, then copy into that arry..
-                        retIPv4sAsStrings = (string[])Microsoft.VisualBasic.CompilerServices.Utils.CopyArray(retIPv4sAsStrings, new string[tmpstrAryInd - 1 + 1]);
+                        retIPv4sAsStrings = (string[])Microsoft.VisualBasic.CompilerServices.Utils.CopyArray(retIPv4sAsStrings, new string[tmpstrAryInd]);
                         return retIPv4sAsStrings;
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 //do nothing
             }
@@ -217,14 +217,14 @@ namespace VALSALOR.Tools
                 {
                     // Skips the placeholder from GetLocalIPs so only a real address is returned;
                     // the first IPv4 in DNS order wins.
-                    if (IPEnumVal.ToString() != "0.0.0.0")
+                    if (IPEnumVal != "0.0.0.0")
                     {
-                        retIPv4 = IPEnumVal.ToString();
+                        retIPv4 = IPEnumVal;
                         break;
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 //do nothing
             }

@@ -78,9 +78,8 @@ namespace VALSALOR.Tools
                     {
                         return (TValue)(Convert.ChangeType(oValue, t));
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        var dummy = ex;
                         return default(TValue);
                     }
                 }
@@ -382,7 +381,7 @@ namespace VALSALOR.Tools
                     // The marker dates are only recognised when the attribute value is already a
                     // DateTime. A DateTime property whose attribute holds a string goes to the
                     // conversion branch below.
-                    if ((object)propertyInfo.PropertyType == typeof(DateTime) & (dvAttr.Value is DateTime))
+                    if (propertyInfo.PropertyType == typeof(DateTime) & (dvAttr.Value is DateTime))
                     {
                         //need to handle date values slightly different as cannot declare
                         //when to get system date value from this attribute
@@ -431,9 +430,8 @@ namespace VALSALOR.Tools
                                 return Convert.ChangeType((dvAttr.Value), propertyInfo.PropertyType);
                             }
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
-                            var dummyEx = ex;
                             return dvAttr.Value;
                         }
                     }
